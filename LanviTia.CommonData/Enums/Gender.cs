@@ -1,0 +1,10 @@
+namespace LanviTia.CommonData.Enums
+{
+    public enum Gender
+    {
+        Unspecified,
+        Male,
+        Female,
+        Mixed,
+    }
+}

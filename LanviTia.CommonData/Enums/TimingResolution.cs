@@ -1,0 +1,7 @@
+namespace LanviTia.CommonData.Enums
+{
+    public enum TimingResolution
+    {
+        Hundredths,
+    }
+}
