@@ -32,11 +32,11 @@ namespace LanviTia.RecordBoardGenerator.Enums
         [DisplayString("1m Diving")]
         Diving1m,
 
-        [DisplayString("3m Diving")]
-        Diving3m,
-
         [DisplayString("Platform Diving")]
         DivingPlatform,
+
+        [DisplayString("3m Diving")]
+        Diving3m,
 
         [DisplayString("Custom")]
         Custom,

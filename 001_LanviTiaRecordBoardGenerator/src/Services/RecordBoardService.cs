@@ -211,10 +211,10 @@ namespace LanviTia.RecordBoardGenerator.Services
             sortOrder switch
             {
                 SwimRecordSortOrder.None => info.FileSortOrder,
-                SwimRecordSortOrder.StrokeThenDistance => info.Stroke == Stroke.Diving1m
+                SwimRecordSortOrder.StrokeThenDistance => info.Stroke is >= Stroke.Diving1m and <= Stroke.Diving3m
                     ? 1000000 + info.Distance
                     : (int)info.Stroke * 10000 + info.Distance + (info.IsRelay ? 100000 : 0),
-                SwimRecordSortOrder.DistanceThenStroke => info.Stroke == Stroke.Diving1m
+                SwimRecordSortOrder.DistanceThenStroke => info.Stroke is >= Stroke.Diving1m and <= Stroke.Diving3m
                     ? 1000000 + info.Distance
                     : info.Distance * 100 + (int)info.Stroke * 10 + (info.IsRelay ? 100000 : 0),
                 SwimRecordSortOrder.HighSchool => HighSchoolSortOrder.GetValueOrDefault((info.Stroke, info.Distance, info.IsRelay), 0),
