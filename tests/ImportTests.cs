@@ -40,7 +40,6 @@ namespace LanviTia.RecordBoardGenerator.Tests
 
             Assert.Empty(RecordDataImporter.ImportCsv(fileName));
         }
-    
 
         [Fact]
         public void ExportedExcelTemplate_ImportsItsExampleRows()
