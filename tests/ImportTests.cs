@@ -55,6 +55,8 @@ namespace LanviTia.RecordBoardGenerator.Tests
                 [records[0].HolderName, records[0].HolderName2, records[0].HolderName3, records[0].HolderName4]);
             Assert.Equal((50, Stroke.Freestyle, "23.45"), (records[1].Distance, records[1].Stroke, records[1].TimeOrScore));
             Assert.All(records.Skip(2), r => Assert.Equal("", r.EventTitle));
+            // The import has let go of the file, so it can be opened exclusively at once.
+            using (new FileStream(fileName, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
         }
 
         [Fact]
@@ -84,7 +86,7 @@ namespace LanviTia.RecordBoardGenerator.Tests
             var swim = records[0];
             Assert.Equal((Gender.Female, Stroke.Backstroke, 100, 11, 12, "2005", "1:23.45"),
                 (swim.Gender, swim.Stroke, swim.Distance, swim.LowerAge, swim.UpperAge, swim.Year, swim.TimeOrScore));
-            Assert.Equal("SWIMMER, SUSIE", swim.HolderName.Trim());
+            Assert.Equal("SWIMMER, SUSIE", swim.HolderName);
             Assert.Equal("11 - 12 100 Yard Backstroke", swim.EventTitle);
 
             var relay = records[1];

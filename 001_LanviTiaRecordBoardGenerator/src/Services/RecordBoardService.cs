@@ -216,7 +216,7 @@ namespace LanviTia.RecordBoardGenerator.Services
                     : (int)info.Stroke * 10000 + info.Distance + (info.IsRelay ? 100000 : 0),
                 SwimRecordSortOrder.DistanceThenStroke => info.Stroke is >= Stroke.Diving1m and <= Stroke.Diving3m
                     ? 1000000 + info.Distance
-                    : info.Distance * 100 + (int)info.Stroke * 10 + (info.IsRelay ? 100000 : 0),
+                    : info.Distance * 10 + (int)info.Stroke + (info.IsRelay ? 100000 : 0),
                 SwimRecordSortOrder.HighSchool => HighSchoolSortOrder.GetValueOrDefault((info.Stroke, info.Distance, info.IsRelay), 0),
                 _ => info.FileSortOrder
             };
@@ -232,7 +232,7 @@ namespace LanviTia.RecordBoardGenerator.Services
             bool maintainAspectRatio)
         {
             using var bgStream = new FileStream(optionsBackgroundImageFileName, FileMode.Open, FileAccess.Read);
-            var bgImage = SKImage.FromEncodedData(bgStream);
+            using var bgImage = SKImage.FromEncodedData(bgStream);
             if (bgImage == null)
                 return;
 
@@ -309,6 +309,7 @@ namespace LanviTia.RecordBoardGenerator.Services
                 0, 0, 0, optionsBackgroundImageOpacity / 100.0f, 0
             ]);
             canvas.DrawImage(resized, new SKRect(0, 0, boardSize.Width, boardSize.Height), paint);
+            resized.Dispose();
         }
 
         /// <summary>
@@ -614,9 +615,8 @@ namespace LanviTia.RecordBoardGenerator.Services
                     TimeOrScoreWidth = timeOrScoreWidth;
                 }
 
-                // The year width here is measured in regular weight, so it matches how the year is
-                // drawn in this layout.
-                var holderYearWidth = GetTextWidth(recordInfo.Year, eventHeight, false, options.RecordTextFont);
+                // The year width is measured in the weight the year is drawn in.
+                var holderYearWidth = GetTextWidth(recordInfo.Year, eventHeight, options.RecordTextBold, options.RecordTextFont);
                 if (holderYearWidth > recordYearWidth)
                 {
                     recordYearWidth = holderYearWidth;

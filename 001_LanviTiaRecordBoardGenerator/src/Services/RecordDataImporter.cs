@@ -110,10 +110,11 @@ public static class RecordDataImporter
     {
         try
         {
-            var fs = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            using var fs = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            using var workbook = new XLWorkbook(fs);
             // Import needs a sheet named "Records" holding at least one table; only the first
             // table is read.
-            var table = new XLWorkbook(fs).Worksheet("Records")?.Tables.FirstOrDefault();
+            var table = workbook.Worksheet("Records")?.Tables.FirstOrDefault();
             if (table == null)
             {
                 throw new FileFormatException("Invalid XLSX File");
@@ -330,7 +331,7 @@ public static class RecordDataImporter
                     else
                     {
                         // [last name], [first name] (truncated within a max of 30 chars in hy-tek file)
-                        newRecord.HolderName = System.Text.Encoding.ASCII.GetString(recFile, (recordNum * recordLength) + 11, 30);
+                        newRecord.HolderName = System.Text.Encoding.ASCII.GetString(recFile, (recordNum * recordLength) + 11, 30).Trim();
                     }
 
                     newRecord.PoolUnit = poolUnit;
