@@ -223,15 +223,15 @@ namespace LanviTia.RecordBoardGenerator.Services
         
         /// <summary>
         /// Draws the picture fitted inside the board and centred, leaving empty bands on the long
-        /// side. The last parameter is used as a percentage alpha.
+        /// side. The opacity is a percentage used as alpha.
         /// </summary>
         private static void DrawBackgroundImage(SKCanvas canvas,
             SKSizeI boardSize,
-            string optionsBackgroundImageFileName,
-            int optionsBackgroundImageOpacity,
+            string imageFileName,
+            int opacityPercent,
             bool maintainAspectRatio)
         {
-            using var bgStream = new FileStream(optionsBackgroundImageFileName, FileMode.Open, FileAccess.Read);
+            using var bgStream = new FileStream(imageFileName, FileMode.Open, FileAccess.Read);
             using var bgImage = SKImage.FromEncodedData(bgStream);
             if (bgImage == null)
                 return;
@@ -306,7 +306,7 @@ namespace LanviTia.RecordBoardGenerator.Services
                 1, 0, 0, 0, 0,
                 0, 1, 0, 0, 0,
                 0, 0, 1, 0, 0,
-                0, 0, 0, optionsBackgroundImageOpacity / 100.0f, 0
+                0, 0, 0, opacityPercent / 100.0f, 0
             ]);
             canvas.DrawImage(resized, new SKRect(0, 0, boardSize.Width, boardSize.Height), paint);
             resized.Dispose();
@@ -448,13 +448,13 @@ namespace LanviTia.RecordBoardGenerator.Services
             // This writes back into the options object, so callers see the cap height of the last
             // layout drawn.
             options.RecordFontHeight = GetFontHeight(options.RecordTextFont, eventHeight, options.RecordTextBold);
-            var TimeOrScoreWidth = 0f;
+            var maxTimeOrScoreWidth = 0f;
             var recordYearWidth = 0f;
             var maxEventTitleWidth = 0f;
             var currentYPos = titleHeight > 0 ? titleHeight + 1 : 0;
             foreach (var recordInfo in recList)
             {
-                var str = DrawTextLeft(canvas
+                var eventTitleWidth = DrawTextLeft(canvas
                     , recordInfo.EventTitle.ToUpperInvariant()
                     , options.EventTitleColor ?? SKColors.White
                     , new SKPoint(1, currentYPos)
@@ -462,11 +462,11 @@ namespace LanviTia.RecordBoardGenerator.Services
                     , options.EventTitleBold
                     , options.OutlineText
                     , options.EventTitleFont);
-                if (str > maxEventTitleWidth)
+                if (eventTitleWidth > maxEventTitleWidth)
                 {
-                    maxEventTitleWidth = str;
+                    maxEventTitleWidth = eventTitleWidth;
                 }
-                var length1 = DrawTextRight(canvas
+                var timeOrScoreWidth = DrawTextRight(canvas
                     , recordInfo.TimeOrScore
                     , options.HolderNameColor ?? SKColors.White
                     , new SKPoint(options.BoardSize.Width - 2, currentYPos)
@@ -474,16 +474,16 @@ namespace LanviTia.RecordBoardGenerator.Services
                     , options.RecordTextBold
                     , options.OutlineText
                     , options.RecordTextFont);
-                if (length1 > TimeOrScoreWidth)
+                if (timeOrScoreWidth > maxTimeOrScoreWidth)
                 {
-                    TimeOrScoreWidth = length1;
+                    maxTimeOrScoreWidth = timeOrScoreWidth;
                 }
 
-                var length2 =
-                    GetTextWidth(recordInfo.Year, eventHeight, true, options.RecordTextFont); //holder year width
-                if (length2 > recordYearWidth)
+                var holderYearWidth =
+                    GetTextWidth(recordInfo.Year, eventHeight, true, options.RecordTextFont);
+                if (holderYearWidth > recordYearWidth)
                 {
-                    recordYearWidth = length2;
+                    recordYearWidth = holderYearWidth;
                 }
 
                 currentYPos += eventHeight;
@@ -499,15 +499,15 @@ namespace LanviTia.RecordBoardGenerator.Services
             {
                 // The year column ends 20 pixels before the widest time. With a width of 1920, a
                 // time of 200 and a year of 100, this gives 1920-2-200-100-20 = 1598.
-                var rightPos = options.BoardSize.Width
+                var yearXPos = options.BoardSize.Width
                                - 2
-                               - TimeOrScoreWidth
+                               - maxTimeOrScoreWidth
                                - recordYearWidth
                                - 20;
                 DrawTextLeft(canvas
                     , recordInfo.Year.ToUpperInvariant()
                     , options.HolderNameColor ?? SKColors.White
-                    , new SKPoint(rightPos, currentYPos)
+                    , new SKPoint(yearXPos, currentYPos)
                     , eventHeight
                     , options.RecordTextBold
                     , options.OutlineText
@@ -515,8 +515,8 @@ namespace LanviTia.RecordBoardGenerator.Services
 
                 // Holder names start 10 pixels after the widest event title. They are squeezed to
                 // fit in this width so they stop before the year column.
-                var rightPos2 = rightPos - 10;
-                rightPos2 -= maxEventTitleWidth + 10;
+                var holderMaxWidth = yearXPos - 10;
+                holderMaxWidth -= maxEventTitleWidth + 10;
                 if (recordInfo.IsRelay)
                 {
                     var holder1 = $"{recordInfo.HolderName?.ToUpperInvariant()}, {recordInfo.HolderName2?.ToUpperInvariant()}";
@@ -529,7 +529,7 @@ namespace LanviTia.RecordBoardGenerator.Services
                         , options.RecordTextBold
                         , options.OutlineText
                         , options.RecordTextFont
-                        , rightPos2);
+                        , holderMaxWidth);
                     DrawTextLeft(canvas
                         , holder2
                         , options.HolderNameColor ?? SKColors.White
@@ -538,7 +538,7 @@ namespace LanviTia.RecordBoardGenerator.Services
                         , options.RecordTextBold
                         , options.OutlineText
                         , options.RecordTextFont
-                        , rightPos2);
+                        , holderMaxWidth);
                 }
                 else
                 {
@@ -550,7 +550,7 @@ namespace LanviTia.RecordBoardGenerator.Services
                         , options.RecordTextBold
                         , options.OutlineText
                         , options.RecordTextFont
-                        , rightPos2);
+                        , holderMaxWidth);
                 }
 
                 currentYPos += eventHeight;
@@ -581,7 +581,7 @@ namespace LanviTia.RecordBoardGenerator.Services
 
             var eventHeight = (options.BoardSize.Height - 3 - titleHeight) / recordCount;
             options.RecordFontHeight = GetFontHeight(options.RecordTextFont, eventHeight, options.RecordTextBold);
-            var TimeOrScoreWidth = 0f;
+            var maxTimeOrScoreWidth = 0f;
             var recordYearWidth = 0f;
             var maxTitleWidth = 0f;
             var yPos = titleHeight + 1;
@@ -610,9 +610,9 @@ namespace LanviTia.RecordBoardGenerator.Services
                     , options.RecordTextBold
                     , options.OutlineText
                     , options.RecordTextFont);
-                if (timeOrScoreWidth > TimeOrScoreWidth)
+                if (timeOrScoreWidth > maxTimeOrScoreWidth)
                 {
-                    TimeOrScoreWidth = timeOrScoreWidth;
+                    maxTimeOrScoreWidth = timeOrScoreWidth;
                 }
 
                 // The year width is measured in the weight the year is drawn in.
@@ -636,21 +636,21 @@ namespace LanviTia.RecordBoardGenerator.Services
                 // Skips past the title row drawn in the first pass, so the record line sits under
                 // its heading.
                 yPos += eventHeight;
-                var rightPos = options.BoardSize.Width
+                var yearXPos = options.BoardSize.Width
                                - 2
-                               - TimeOrScoreWidth
+                               - maxTimeOrScoreWidth
                                - recordYearWidth
                                - 30;
                 DrawTextLeft(canvas
                     , recordInfo.Year.ToUpperInvariant()
                     , options.HolderNameColor ?? SKColors.White
-                    , new SKPoint(rightPos, yPos)
+                    , new SKPoint(yearXPos, yPos)
                     , eventHeight
                     , options.RecordTextBold
                     , options.OutlineText
                     , options.RecordTextFont);
                 // Holders start at x = 2 and are capped to end 30 pixels before the year.
-                var rightPos2 = rightPos - 30;
+                var holderMaxWidth = yearXPos - 30;
                 if (recordInfo.IsRelay)
                 {
                     var holder1 = $"{recordInfo.HolderName?.ToUpperInvariant()}, {recordInfo.HolderName2?.ToUpperInvariant()}";
@@ -664,7 +664,7 @@ namespace LanviTia.RecordBoardGenerator.Services
                         , options.RecordTextBold
                         , options.OutlineText
                         , options.RecordTextFont
-                        , rightPos2);
+                        , holderMaxWidth);
                     
                     DrawTextLeft(canvas
                         , holder2
@@ -674,7 +674,7 @@ namespace LanviTia.RecordBoardGenerator.Services
                         , options.RecordTextBold
                         , options.OutlineText
                         , options.RecordTextFont
-                        , rightPos2);
+                        , holderMaxWidth);
                 }
                 else
                 {
@@ -686,7 +686,7 @@ namespace LanviTia.RecordBoardGenerator.Services
                         , options.RecordTextBold
                         , options.OutlineText
                         , options.RecordTextFont
-                        , rightPos2);
+                        , holderMaxWidth);
                 }
 
                 yPos += eventHeight;
