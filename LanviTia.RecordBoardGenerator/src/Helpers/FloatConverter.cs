@@ -13,13 +13,13 @@ namespace LanviTia.RecordBoardGenerator.Helpers
         public static byte[] ToHyTekFormat(this float f)
         {
             // This will give us a regular byte array
-            var uintBytes = BitConverter.GetBytes(f);
+            var floatBytes = BitConverter.GetBytes(f);
 
             // We need to get the bits out of the third bite, and put them in the fourth
-            byte exponent = (byte)(((((uintBytes[3] << 8) | uintBytes[2]) & (0b111111110000000)) >> 7) + 2);
+            byte exponent = (byte)(((((floatBytes[3] << 8) | floatBytes[2]) & (0b111111110000000)) >> 7) + 2);
 
             // Now we mutate those bytes
-            return new byte[] { uintBytes[0], uintBytes[1], (byte)(uintBytes[2] & 0b01111111), exponent };
+            return new byte[] { floatBytes[0], floatBytes[1], (byte)(floatBytes[2] & 0b01111111), exponent };
         }
 
         /// <summary>
@@ -32,7 +32,7 @@ namespace LanviTia.RecordBoardGenerator.Helpers
             // Needs at least four bytes. The stored exponent's low bit goes back into byte 2's top
             // bit and the rest, less 2, into byte 3; e.g. 00 00 00 81 gives 00 00 80 3F, which is
             // 1.0.
-            var uintBytes = new byte[]
+            var floatBytes = new byte[]
             {
                 b[0],
                 b[1],
@@ -41,7 +41,7 @@ namespace LanviTia.RecordBoardGenerator.Helpers
             };
 
             // The sign bit always comes back 0, so the result is never negative.
-            return BitConverter.ToSingle(uintBytes);
+            return BitConverter.ToSingle(floatBytes);
         }
     }
 }
