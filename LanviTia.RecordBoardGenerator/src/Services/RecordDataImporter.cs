@@ -30,7 +30,7 @@ public static class RecordDataImporter
                 using (var csv = new CsvReader(reader, CultureInfo.InvariantCulture))
                 {
                     csv.Context.RegisterClassMap<RecordDataMap>();
-                    List<RecordInfo>? importedRecords = csv.GetRecords<RecordInfo>().ToList();
+                    List<RecordInfo> importedRecords = csv.GetRecords<RecordInfo>().ToList();
 
                     for (int i = 0; i < importedRecords.Count; i++)
                     {
